@@ -12,7 +12,7 @@ using Side = TileDefinition.TransitionType;
 /// Each test is a fresh run of the game with a save folder of its own, played through the commands
 /// a player types; the asserts read the printed lines and the game's state.
 /// </summary>
-public class GameTests
+public class GameTests : IDisposable
 {
     static readonly string[] layLevel1 = { "press Level1", "click 375 50", "click 400 300", "click 425 50", "click 500 300" };
     static readonly string[] layLevel3 =
@@ -29,6 +29,11 @@ public class GameTests
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         saveFile = Path.Combine(Application.persistentDataPath, "save.dat");
         NewRun();
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(Application.persistentDataPath, true);
     }
 
     void NewRun(byte[] save = null)
