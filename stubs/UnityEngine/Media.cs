@@ -62,24 +62,19 @@ namespace UnityEngine
         public Material sharedMaterial;
     }
 
+    // Nothing is drawn, so the line's ends go nowhere.
     public class LineRenderer : Renderer
     {
-        public Vector3[] positions = new Vector3[2];
-
         public void SetPosition(int index, Vector3 position)
         {
-            positions[index] = position;
         }
     }
 
-    // There is no animation here; the walking state is only kept.
+    // There is no animation here.
     public class Animator : Component
     {
-        public bool walking;
-
         public void SetBool(string name, bool value)
         {
-            walking = value;
         }
 
         public void SetFloat(string name, float value)
