@@ -33,7 +33,7 @@ public class Tile : MonoBehaviour
         if (contents[(int)definition.content] != null)
         {
             content = Instantiate(contents[(int)definition.content], this.transform);
-            content.transform.localPosition = new Vector3(0f, 0f, 0f);
+            content.transform.localPosition = Vector3.zero;
         }
     }
 
